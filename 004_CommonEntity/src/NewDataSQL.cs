@@ -1,6 +1,4 @@
 using Domain;
-using Domain.Context;
-using Domain.Entities;
 using log4net;
 using Newtonsoft.Json;
 using RestSharp;

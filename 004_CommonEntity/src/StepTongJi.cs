@@ -1,5 +1,3 @@
-using Domain.Context;
-using Domain.Entities;
 using log4net;
 using Newtonsoft.Json;
 using RestSharp;
