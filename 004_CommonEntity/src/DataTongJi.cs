@@ -145,6 +145,7 @@ namespace CommonEntity
                     // equals Count, so the slice ends at the last byte.
                     int endIndex = Math.Min(index + target.Count + 3, source1.Count); // 确保不越界
                     List<byte> matchedSequence = source1.GetRange(startIndex, endIndex - startIndex);
+                    Console.WriteLine("{0}: {1}", index, BitConverter.ToString(matchedSequence.ToArray()));
                 }
             }
             else

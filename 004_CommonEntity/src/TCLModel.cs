@@ -100,11 +100,9 @@ namespace CommonEntity
                 { "CmdType",sceneCode},
                 { "RequestId",R_ID},
                 };
-                // The logged command carries the room number as cuid, while the body actually sent
-                // uses CUID.
                 var tclDict = new Dictionary<string, string>
                  {
-                    { "cuid",roomnum},
+                    { "cuid",CUID},
                     { "sceneCode" , sceneCode},
                     { "botId" , skillid}
                  };
