@@ -26,7 +26,7 @@ namespace Tests
             var messages = new BlockingCollection<string>();
             using (client.Subscribe((channel, e => messages.Add(e.Body))))
             {
-                while (client.PubSubNumSub(channel)[channel] == 0)
+                for (int i = 0; i < 250 && client.PubSubNumSub(channel)[channel] == 0; i++)
                     Thread.Sleep(20);
                 publish();
                 return messages.TryTake(out var message, 5000) ? message : null;
