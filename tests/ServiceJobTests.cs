@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L1_FCS_PushData_LogsInPushesAndLogsInAgainOnError()
+        public void L1_FCS_PushData_LogsInPushesAndResendsAfterALoginOnError()
         {
             var redis = Redis.Client(1);
             redis.Del(CacheKey.FCSToken);
@@ -43,28 +43,40 @@ namespace Tests
             RR.FCS_PushData("item-clean", "");
             Assert.False(redis.Exists(CacheKey.FCSToken));
 
-            RR.FCS_PushData("item-clean", "room-101");
-            Assert.True(redis.Get<FCS_ReturnInfo>(CacheKey.FCSToken).data.is_authenticated);
-            Assert.Empty(Program.Jobs);
+            var password = RR.FCSLoginPassWord;
+            RR.FCSLoginPassWord = "wrong";
+            RR.FCS_PushData("item-clean", "room-100");
+            RR.FCSLoginPassWord = password;
+            Assert.False(redis.Exists(CacheKey.FCSToken));
 
             RR.FCS_PushData("item-clean", "room-101");
+            Assert.True(redis.Get<FCS_ReturnInfo>(CacheKey.FCSToken).data.is_authenticated);
             Assert.True(Eventually(() => Program.Jobs.Count == 1));
             Assert.Equal(new FcsJob("property-1", "room-101", "item-clean", 1), Program.Jobs.Single());
 
             redis.Set(CacheKey.FCSToken, new FCS_ReturnInfo { success = 1, data = new FCS_ReturnData { access_token = "expired" } });
             RR.FCS_PushData("item-sos", "room-102");
-            Assert.True(Eventually(() => redis.Get<FCS_ReturnInfo>(CacheKey.FCSToken).data.access_token != "expired"));
-            Assert.Single(Program.Jobs);
+            Assert.True(Eventually(() => Program.Jobs.Count == 2));
+            Assert.Equal("room-102", Program.Jobs.Last().Location);
+            Assert.NotEqual("expired", redis.Get<FCS_ReturnInfo>(CacheKey.FCSToken).data.access_token);
         }
 
         [Fact]
         public void L2_TCL_SendData_FetchesATokenTriggersTheSceneAndLogsBothWays()
         {
-            Redis.Client(1).Del(CacheKey.TCLToken);
+            var redis = Redis.Client(1);
+            redis.Del(CacheKey.TCLToken);
+
+            var secret = TCLCommon.TCLAppSecret;
+            TCLCommon.TCLAppSecret = "wrong";
+            TCLCommon.SendData("H001", "8000", "cuid-8000", "bot-1", "scene-sleep");
+            TCLCommon.TCLAppSecret = secret;
+            Assert.False(redis.Exists(CacheKey.TCLToken));
 
             TCLCommon.SendData("H001", "8001", "cuid-8001", "bot-1", "scene-sleep");
 
             Assert.Equal("scene-sleep", Program.Scenes["cuid-8001"]);
+            Assert.InRange(redis.Ttl(CacheKey.TCLToken), 1, 7200);
             Assert.True(Eventually(() => LogRecords("api/tcl_tv", "8001").Length == 2));
             var records = LogRecords("api/tcl_tv", "8001");
             Assert.Equal((string)records[0]["RequestId"], (string)records[1]["RequestId"]);

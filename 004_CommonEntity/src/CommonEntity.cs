@@ -281,8 +281,8 @@ namespace CommonEntity
 
 
                 var StatusCode = response.StatusCode;
-                // Only 200 or 201 refreshes the cache. Any other status, and any exception, leaves
-                // the cache as it was, so the next push tries to log in again.
+                // Only 200 or 201 with a data part refreshes the cache. Any other reply, and any
+                // exception, leaves the cache as it was, so the next push tries to log in again.
                 if (StatusCode == HttpStatusCode.Created || StatusCode == HttpStatusCode.OK)
                 {
                     string content = response.Content; // raw content as string
@@ -293,16 +293,18 @@ namespace CommonEntity
                     // The whole reply, not only the token, is cached in Redis partition 1 under
                     // CacheKey.FCSToken. FCS_PushData reads it back from the same key and
                     // partition, so the two must change together.
-                    CSRedisCacheHelper.Set_Partition(key, _Data, 1);
+                    if (_Data != null && _Data.data != null)
+                        CSRedisCacheHelper.Set_Partition(key, _Data, 1);
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error("FCS Login Error: " + ex.Message);
             }
         }
 
-        public static void JobRequest(string AccessToken, string location_uuid, string item_uuid)
+        public static void JobRequest(string AccessToken, string location_uuid, string item_uuid, int count = 0)
         {
             var client = new RestClient(FCSLoginUrl);//创建RestClient
             var request = new RestRequest("/api-secure/job/request", Method.POST);
@@ -340,11 +342,14 @@ namespace CommonEntity
                         JObject json = JObject.Parse(resultDesc);
                         JToken temp = json.SelectToken("error");
                         // A 200 reply can still carry an "error" field, taken here as an expired
-                        // token. Logging in again refreshes the cache for later calls, but the job
-                        // that failed is not sent again.
+                        // token. Logging in again refreshes the cache, and the job that failed is
+                        // sent once more with the new token.
                         if (temp != null)
                         {//重新登陆
                             Login();
+                            var info = CSRedisCacheHelper.Get_Partition<FCS_ReturnInfo>(CacheKey.FCSToken, 1);
+                            if (info != null && count == 0)
+                                JobRequest(info.data.access_token, location_uuid, item_uuid, count + 1);
                         }
                     }
                 });
@@ -362,14 +367,15 @@ namespace CommonEntity
                 {
                     string key = CacheKey.FCSToken;
                     FCS_ReturnInfo FCS_Login_UserInfo = CSRedisCacheHelper.Get_Partition<FCS_ReturnInfo>(key, 1);
-                    // With no cached token, this call only logs in and the job for this event is
-                    // never sent. Only a later call, after the token is cached, raises a job.
+                    // With no cached token, this call logs in first and then sends the job with the
+                    // new token; if the login fails, the job is not sent.
                     if (FCS_Login_UserInfo == null)
                     {
                         logger.Error("FCS login");
                         Login();
+                        FCS_Login_UserInfo = CSRedisCacheHelper.Get_Partition<FCS_ReturnInfo>(key, 1);
                     }
-                    else
+                    if (FCS_Login_UserInfo != null)
                     {
                         logger.Error("FCS push action data");
                         JobRequest(FCS_Login_UserInfo.data.access_token, location_UUID, Item_UUID);

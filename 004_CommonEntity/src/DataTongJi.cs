@@ -5,6 +5,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace CommonEntity
 {
@@ -186,8 +187,10 @@ namespace CommonEntity
 
         /// <summary>
         /// Counts calls per module per local-clock hour. Any failure is swallowed, so counting
-        /// never disturbs the caller.
+        /// never disturbs the caller. One call counts at a time, so two threads can't read the
+        /// same value and lose a call.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void InvokeCount(String ModuleName)
         {
             try

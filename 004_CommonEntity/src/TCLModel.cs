@@ -73,8 +73,10 @@ namespace CommonEntity
                 //记录redis
                 var redis_key = CacheKey.TCLToken;
                 // The token is cached in partition 1, and SendData reads it from that same
-                // partition.
-                Common.CSRedisCacheHelper.Set_Partition<TCLToken>(redis_key, token, 1);
+                // partition. An error reply carries no data and is not cached; a token is kept
+                // for its expires_in seconds, so an expired one is fetched again.
+                if (token != null && token.data != null)
+                    Common.CSRedisCacheHelper.Set_PartitionWithTime<TCLToken>(redis_key, token, (int)(token.data.expires_in / 60), 1);
             }
             catch (Exception ex)
             {
@@ -112,7 +114,7 @@ namespace CommonEntity
                 var token = Common.CSRedisCacheHelper.Get_Partition<TCLToken>(redis_key, 1);
                 if (token!=null)
                 {
-                    logger.Equals("TCL Token是" + token.data.access_token);
+                    logger.Error("TCL Token是" + (string.IsNullOrEmpty(token.data.access_token) ? "empty" : "set"));
                     var tclCmd = Newtonsoft.Json.JsonConvert.SerializeObject(tclDict);
                     logDict.Add("RequestCmd", tclCmd);
                     // The request record is sent before the call so it is reported even if the
@@ -150,7 +152,7 @@ namespace CommonEntity
                 }
                 else
                 {
-                    logger.Equals("TCL Token 为空");
+                    logger.Error("TCL Token 为空");
                     if (count == 0)
                     {
                         GetTCLTV_Token();

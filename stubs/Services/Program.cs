@@ -123,7 +123,6 @@ namespace Services
                         }
                         else
                         {
-                            status = 401;
                             reply = "{\"success\":0}";
                         }
                         break;
