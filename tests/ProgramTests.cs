@@ -29,16 +29,16 @@ namespace Tests
         {
             var redis = Redis.Client(0);
             redis.HSet("203000113075", "02-00-00-00-00-01", "1");
-            Assert.Equal("True", Run("001_test", "test.dll").Trim());
+            Assert.Equal("True", Run("test", "test.dll").Trim());
 
             redis.HDel("203000113075", "02-00-00-00-00-01");
-            Assert.Equal("False", Run("001_test", "test.dll").Trim());
+            Assert.Equal("False", Run("test", "test.dll").Trim());
         }
 
         [Fact]
         public void P2_PrintsBigNumberSumsAndPreciseTime()
         {
-            var lines = Run("002_ConsoleApplication666", "ConsoleApplication666.dll").Trim().Split('\n');
+            var lines = Run("ConsoleApplication666", "ConsoleApplication666.dll").Trim().Split('\n');
 
             Assert.Equal("加1: 1234567890123456789012345678901234567891", lines[1]);
             Assert.Equal("乘2: 2469135780246913578024691357802469135780", lines[2]);
