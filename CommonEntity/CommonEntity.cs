@@ -268,7 +268,6 @@ namespace CommonEntity
             {
                 var client = new RestClient(FCSLoginUrl);//创建RestClient
                 var request = new RestRequest("/api/security/authenticate", Method.POST);
-                var ITEM = new Dictionary<string, string>();
                 var User = new User();
                 User.username = FCSLoginUserName;
                 User.password = FCSLoginPassWord;
@@ -328,18 +327,17 @@ namespace CommonEntity
             request.AddParameter("payload", jsonData);
             // The call returns before the reply arrives, so the caller never learns whether the
             // job was accepted.
-            client.ExecuteAsync(request, (QQQ) =>
+            client.ExecuteAsync(request, (response) =>
                 {
-                    var StatusCode = QQQ.StatusCode;
-                    string content = QQQ.Content; // raw content as string
+                    var StatusCode = response.StatusCode;
+                    string content = response.Content; // raw content as string
                     logger.Error("PushData not data is" + content);
                     // Replies other than 200 are only logged. They trigger neither a new login nor
                     // a retry.
                     if (StatusCode == HttpStatusCode.OK)
                     {
-                        string resultDesc = QQQ.Content;
-                        logger.Error("PushData Result is" + resultDesc);
-                        JObject json = JObject.Parse(resultDesc);
+                        logger.Error("PushData Result is" + content);
+                        JObject json = JObject.Parse(content);
                         JToken temp = json.SelectToken("error");
                         // A 200 reply can still carry an "error" field, taken here as an expired
                         // token. Logging in again refreshes the cache, and the job that failed is

@@ -141,11 +141,10 @@ namespace CommonEntity
                 Console.WriteLine("找到匹配的序列：");
                 foreach (int index in matchIndexes)
                 {
-                    int startIndex = index;
                     // Takes the match plus up to 3 following bytes. For index 14, 14+3+3 = 20
                     // equals Count, so the slice ends at the last byte.
                     int endIndex = Math.Min(index + target.Count + 3, source1.Count); // 确保不越界
-                    List<byte> matchedSequence = source1.GetRange(startIndex, endIndex - startIndex);
+                    List<byte> matchedSequence = source1.GetRange(index, endIndex - index);
                     Console.WriteLine("{0}: {1}", index, BitConverter.ToString(matchedSequence.ToArray()));
                 }
             }
@@ -196,11 +195,11 @@ namespace CommonEntity
             try
             {
                 //缓存键值位置
-                var CurrentDataTime = DateTime.Now;
-                var Year = CurrentDataTime.Year;
-                var Month = CurrentDataTime.Month;
-                var Day = CurrentDataTime.Day;
-                var Hour = CurrentDataTime.Hour;
+                var CurrentDateTime = DateTime.Now;
+                var Year = CurrentDateTime.Year;
+                var Month = CurrentDateTime.Month;
+                var Day = CurrentDateTime.Day;
+                var Hour = CurrentDateTime.Hour;
                 // Parts are not zero-padded. For example, month 3, day 5 and hour 9 end the key in
                 // "-3-5#9".
                 var keyNumber = ModuleName + Year + "-" + Month + "-" + Day + "#" + Hour;

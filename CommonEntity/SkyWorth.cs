@@ -53,10 +53,9 @@ namespace CommonEntity
                 logger.Error("调用子创维电视：数据为：" + authCode+" RoomNUM"+roomnum);
                 // The callback runs after Invoke has returned, so the try block above does not
                 // cover it.
-                client.ExecuteAsync(request, QQQ =>
+                client.ExecuteAsync(request, response =>
                 {
-                    System.Net.HttpStatusCode statusCode = QQQ.StatusCode;
-                    var content = QQQ.Content;
+                    var content = response.Content;
                     logger.Error("调用创维电视,结果为：" + content);
                     var EndTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
                     // The response record carries only the id and hotel and room to link it back

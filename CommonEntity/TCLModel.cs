@@ -156,10 +156,8 @@ namespace CommonEntity
                     if (count == 0)
                     {
                         GetTCLTV_Token();
-                        count++;
-                        // count is already 1 here and the post-increment still passes 1, so this
-                        // retry cannot recurse again.
-                        SendData(hotelcode, roomnum, CUID, skillid, sceneCode, count++);
+                        // The retry passes count 1, so it cannot recurse again.
+                        SendData(hotelcode, roomnum, CUID, skillid, sceneCode, count + 1);
                     }
                 }
             }

@@ -17,8 +17,7 @@ namespace ConsoleApplication666
             GetSystemTimePreciseAsFileTime(out filetime);
             // The value counts 100-nanosecond ticks since 1601 UTC, so all six fractional digits
             // printed below carry real precision.
-            DateTime dt = DateTime.FromFileTimeUtc(filetime).ToLocalTime();
-            return dt;
+            return DateTime.FromFileTimeUtc(filetime).ToLocalTime();
         }
 
         static void Main(string[] args)
