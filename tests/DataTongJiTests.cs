@@ -15,7 +15,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L9_FindAllMatchesAndContainsSubsequence()
+        public void FindAllMatchesAndContainsSubsequence()
         {
             Assert.Equal(new[] { 0, 1 }, DataTongJi.FindAllMatches(Bytes(1, 1, 1), Bytes(1, 1)));
             Assert.True(DataTongJi.ContainsSubsequence(Bytes(1, 2, 3), Bytes(2, 3)));
@@ -29,7 +29,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L9_CeShiPrintsEachMatchedSlice()
+        public void CeShiPrintsEachMatchedSlice()
         {
             var console = Console.Out;
             var output = new StringWriter();

@@ -25,7 +25,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P1_SaysWhetherTheCacheHoldsTheMac()
+        public void TestSaysWhetherTheCacheHoldsTheMac()
         {
             var redis = Redis.Client(0);
             redis.HSet("203000113075", "02-00-00-00-00-01", "1");
@@ -36,7 +36,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_PrintsBigNumberSumsAndPreciseTime()
+        public void ConsoleApplication666PrintsBigNumberSumsAndPreciseTime()
         {
             var lines = Run("ConsoleApplication666", "ConsoleApplication666.dll").Trim().Split('\n');
 

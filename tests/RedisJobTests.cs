@@ -9,7 +9,7 @@ namespace Tests
     public class RedisJobTests
     {
         [Fact]
-        public void L6_SendInfoPublishesAStepOnlyWhenMonitored()
+        public void SendInfoPublishesAStepOnlyWhenMonitored()
         {
             var message = Redis.FirstMessage("redis-roomstatus-monitor", () =>
             {
@@ -24,7 +24,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L7_PublishDataPublishesTheObjectsJson()
+        public void PublishDataPublishesTheObjectsJson()
         {
             var fork = new ForkSystem { EndPoint = "room-gateway:3341", Data = new byte[] { 1, 2, 3 }, CurrentTime = DateTime.Now };
 
@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L8_InvokeCountCountsPerModuleAndHour()
+        public void InvokeCountCountsPerModuleAndHour()
         {
             var module = "Module" + Guid.NewGuid().ToString("N");
             var now = DateTime.Now;

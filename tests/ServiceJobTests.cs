@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L1_FCS_PushData_LogsInPushesAndResendsAfterALoginOnError()
+        public void FCS_PushData_LogsInPushesAndResendsAfterALoginOnError()
         {
             var redis = Redis.Client(1);
             redis.Del(CacheKey.FCSToken);
@@ -62,7 +62,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L2_TCL_SendData_FetchesATokenTriggersTheSceneAndLogsBothWays()
+        public void TCL_SendData_FetchesATokenTriggersTheSceneAndLogsBothWays()
         {
             var redis = Redis.Client(1);
             redis.Del(CacheKey.TCLToken);
@@ -85,7 +85,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L3_SkyWorth_Invoke_SendsTheEventAndLogsBothWays()
+        public void SkyWorth_Invoke_SendsTheEventAndLogsBothWays()
         {
             SkyWorth.Invoke("H001", "8002", "auth-1", 3);
 
@@ -98,15 +98,15 @@ namespace Tests
         }
 
         [Fact]
-        public void L4_WebAPI_DataSend_PostsTopicAndPayload()
+        public void WebAPI_DataSend_PostsTopicAndPayload()
         {
-            LogRecorrd.WebAPI_DataSend(new { HotelCode = "H004" }, "topic-l4");
+            LogRecorrd.WebAPI_DataSend(new { HotelCode = "H004" }, "topic-log");
 
-            Assert.True(Eventually(() => Program.Logs.Any(l => l["topic"] == "topic-l4" && l["payload"] == "{\"HotelCode\":\"H004\"}")));
+            Assert.True(Eventually(() => Program.Logs.Any(l => l["topic"] == "topic-log" && l["payload"] == "{\"HotelCode\":\"H004\"}")));
         }
 
         [Fact]
-        public void L5_GenericHOSTNUMBER_PostsHotelIdAndCode()
+        public void GenericHOSTNUMBER_PostsHotelIdAndCode()
         {
             NewDataSQL.GenericHOSTNUMBER("5501", "8888");
 
